@@ -437,6 +437,8 @@ public class Player : MonoBehaviour
         animator.speed = 1f;
         playerRigidbody.angularDrag = 2.0f;
         animator.SetInteger("DiveState", 0);
+
+        setJumpState(AppConst.JUMP_STATE.DIVE);
     }
     private void rolling()
     {

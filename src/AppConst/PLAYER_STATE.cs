@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace AppConst {
+    public enum PLAYER_STATE {
+        READY, JUMPING, DIVING, ENTER, FAIL, SUCCESS
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace AppConst {
+    public enum UI_STATE {
+        LOBBY, READY, INGAME, RESULT
+    }
+}
