@@ -101,18 +101,17 @@ public static class Scene
                 end = child(point, "LeagueEnd").transform;
                 end.localPosition = new Vector3(0, 0, -2);
             }
+            // Each point has its pool ahead of the board, so selecting the point re-enables its water.
+            GameObject water = child(point, "Water", WaterLayer);
+            box(water, new Vector3(0, -4 - point.transform.position.y, 25), new Vector3(5, 7.4f, 18), true);
+            water.AddComponent<WaterEnterChecker>();
+            GameObject preChecker = child(point, "PreChecker");
+            box(preChecker, new Vector3(0, -14 - point.transform.position.y, 25), new Vector3(5, 32, 18), true);
+            preChecker.AddComponent<PreChecker>();
             set(point.AddComponent<DivingPoint>(), "stage", stage, "level", stage / 2, "startPoint", child(point, "StartPoint").transform, "leagueEndPosition", end);
         }
         box(child(map, "Floor"), new Vector3(30, -0.5f, 15), new Vector3(100, 1, 60), false);
         child(map, "map").AddComponent<MeshCollider>();
-
-        // The pool lies ahead of the boards; the floor under it is switched off by PreChecker.
-        GameObject water = child(map, "Water", WaterLayer);
-        box(water, new Vector3(30, -4, 25), new Vector3(70, 7.4f, 18), true);
-        water.AddComponent<WaterEnterChecker>();
-        GameObject preChecker = child(map, "PreChecker");
-        box(preChecker, new Vector3(30, -14, 25), new Vector3(70, 32, 18), true);
-        preChecker.AddComponent<PreChecker>();
         GameObject failChecker = child(map, "JumpFailChecker", FailLayer);
         box(failChecker, new Vector3(30, 1, 7), new Vector3(70, 2, 18), true);
         failChecker.AddComponent<JumpFailChecker>();
