@@ -10,9 +10,8 @@ namespace UnityEngine
     {
         public float speed = 1f;
         Dictionary<string, List<(float time, string function, object argument)>> states = new Dictionary<string, List<(float, string, object)>>();
+        string state;
         float stateTime;
-
-        public string state { get; private set; }
 
         public void addState(string name)
         {
