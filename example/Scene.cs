@@ -19,14 +19,15 @@ public static class Scene
         Physics.IgnoreLayerCollision(RagdollLayer, FailLayer);
         Physics.IgnoreLayerCollision(FootLayer, FailLayer);
 
-        var gamemanager = add<Gamemanager>(root("Gamemanager"));
+        var gamemanager = root("Gamemanager").AddComponent<Gamemanager>();
         GameObject sound = root("SoundManager");
-        sound.AddComponent<AudioSource>().clip = new AudioClip("bgm");
+        var bgm = new AudioClip("bgm");
+        sound.AddComponent<AudioSource>().clip = bgm;
         sound.AddComponent<AudioSource>();
-        set(sound.AddComponent<SoundManager>(), "bgm", new AudioClip("bgm"), "board_recurve", new AudioClip("board_recurve"),
+        set(sound.AddComponent<SoundManager>(), "bgm", bgm, "board_recurve", new AudioClip("board_recurve"),
             "flip", new AudioClip("flip"), "water", new AudioClip("water"), "failOnGround", new AudioClip("failOnGround"));
-        var thirdParty = add<ThirdPartyManager>(root("ThirdPartyManager"));
-        var uiManager = add<UIManager>(root("UIManager"));
+        var thirdParty = root("ThirdPartyManager").AddComponent<ThirdPartyManager>();
+        var uiManager = root("UIManager").AddComponent<UIManager>();
 
         GameObject holder = root("Prefabs");
         GameObject camera = root("Main Camera");
@@ -224,8 +225,6 @@ public static class Scene
         go.transform.SetParent(parent.transform, false);
         return go;
     }
-
-    static T add<T>(GameObject go) where T : Component => go.AddComponent<T>();
 
     /// <summary>Any object by its path from a root, inactive ones too.</summary>
     public static GameObject find(string path)

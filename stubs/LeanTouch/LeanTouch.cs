@@ -25,7 +25,7 @@ namespace Lean.Touch
             }
             catch (Exception e)
             {
-                Loop.exceptions.Add(e);
+                Loop.report(e);
             }
         }
 
