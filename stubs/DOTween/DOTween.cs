@@ -26,9 +26,10 @@ namespace DG.Tweening
                 started = true;
                 begin();
             }
+            float left = elapsed + dt - duration;
             elapsed = Math.Min(duration, elapsed + dt);
             apply(duration > 0 ? elapsed / duration : 1f);
-            return elapsed >= duration ? dt - (duration - (elapsed - dt)) : -1f;
+            return left >= 0 ? left : -1f;
         }
 
         internal virtual void restart() => elapsed = 0;
