@@ -134,9 +134,14 @@ namespace UnityEngine
             }
 
             var colliders = new List<Collider>();
+            var bodies = new List<Rigidbody>();
             foreach (var c in Loop.components)
             {
-                if (c is Collider col && !(c is MeshCollider) && col.enabled && col.gameObject.activeInHierarchy) colliders.Add(col);
+                if (c is Collider col && !(c is MeshCollider) && col.enabled && col.gameObject.activeInHierarchy)
+                {
+                    colliders.Add(col);
+                    bodies.Add(col.attachedRigidbody);
+                }
             }
             var now = new HashSet<(Collider, Collider)>();
             var solids = new List<(Collider, Collider)>();
@@ -145,7 +150,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || ReferenceEquals(ra, rb)) continue;
                     if (ignored.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)))) continue;
                     if (ra == null) (a, b) = (b, a);
