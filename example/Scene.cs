@@ -117,8 +117,9 @@ public static class Scene
         box(failChecker, new Vector3(30, 1, 7), new Vector3(70, 2, 18), true);
         failChecker.AddComponent<JumpFailChecker>();
 
-        set(map.AddComponent<Map>(), "boardPrefab", buildBoard(holder));
-        return map.GetComponent<Map>();
+        var component = map.AddComponent<Map>();
+        set(component, "boardPrefab", buildBoard(holder));
+        return component;
     }
 
     static GameObject buildBoard(GameObject holder)
@@ -159,8 +160,8 @@ public static class Scene
         buttons(lobby, "Start", "Training", "League", "Hardcore", "Settings");
         GameObject settings = child(lobby, "SettingsPanel");
         buttons(settings, "BGM", "SFX", "Close");
-        text(find("Canvas/Lobby/SettingsPanel/BGM"), "Text", "");
-        text(find("Canvas/Lobby/SettingsPanel/SFX"), "Text", "");
+        text(settings.transform.Find("BGM").gameObject, "Text", "");
+        text(settings.transform.Find("SFX").gameObject, "Text", "");
         settings.SetActive(false);
 
         GameObject ready = child(canvas, "Ready");
@@ -180,9 +181,10 @@ public static class Scene
         GameObject best = child(result, "BestBox");
         text(best, "Text", "");
         text(child(best, "Stage"), "Text", "");
-        GameObject scores = child(child(result, "ScoreBox"), "Scores");
+        GameObject scoreBox = child(result, "ScoreBox");
+        GameObject scores = child(scoreBox, "Scores");
         foreach (string row in new[] { "Enter", "Finish", "Flip" }) text(child(scores, row), "Score", "");
-        GameObject total = child(find("Canvas/Result/ScoreBox"), "TotalScore");
+        GameObject total = child(scoreBox, "TotalScore");
         text(total, "TotalScoreText", "");
         text(total, "StageScoreText", "");
         GameObject newBest = child(total, "NewBest");

@@ -128,7 +128,6 @@ namespace UnityEngine
         internal bool active = true;
         public int layer;
         public Transform transform { get; }
-        public override string name { get; set; }
 
         public GameObject(string name)
         {
