@@ -70,10 +70,15 @@ public class Gamemanager : MonoBehaviour
 
     private void Awake()
     {
-        // A second instance keeps running but never becomes instance.
+        // Keeps the first instance; a later copy is destroyed so it never runs.
         if (instance == null)
         {
             instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
         }
 
         // Turns off all Unity logging, so the Debug.LogError calls below print nothing.
@@ -530,6 +535,7 @@ public class Gamemanager : MonoBehaviour
             this.map.playerLastStage = saveData.playerLastStage;
             this.firstPlayableLeague = saveData.firstPlayableLeague;
             this.gameMode = saveData.gameMode;
+            setLight(saveData.gameMode);
             return true;
         }
         catch (Exception e)

@@ -8,11 +8,10 @@ public static class SomeUtils
     /// </summary>
     public static GameObject clone(GameObject sourceObj, Transform parent)
     {
-        // localPosition is set before parenting, so the final position keeps the world origin
-        // placement under the new parent.
+        // localPosition is set after parenting, so the clone sits at the parent's origin.
         GameObject resultGameObject = GameObject.Instantiate(sourceObj);
-        resultGameObject.transform.localPosition = Vector3.zero;
         resultGameObject.transform.SetParent(parent);
+        resultGameObject.transform.localPosition = Vector3.zero;
 
         return resultGameObject;
     }

@@ -13,10 +13,15 @@ public class SoundManager : MonoBehaviour
 
     private void Awake()
     {
-        // Keeps the first instance, but later copies still run Awake and persist.
+        // Keeps the first instance; a later copy is destroyed so it never plays.
         if (instance == null)
         {
             instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
         }
 
         // Needs at least two AudioSources on this object: first for music, second for effects.

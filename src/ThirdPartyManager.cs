@@ -26,6 +26,11 @@ public class ThirdPartyManager : MonoBehaviour
         {
             instance = this;
         }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
 
         DontDestroyOnLoad(this);
     }

@@ -20,12 +20,14 @@ public class UIManager : MonoBehaviour {
     UI_STATE? uiState;
 
     /// <summary>
-    /// Only the first instance is stored. A later copy still survives scene loads but is never used
-    /// through instance.
+    /// Only the first instance is stored. A later copy is destroyed.
     /// </summary>
     void Awake() {
         if(instance == null) {
             instance = this;
+        } else {
+            Destroy(gameObject);
+            return;
         }
         uiState = null;
         DontDestroyOnLoad(this);

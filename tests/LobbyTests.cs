@@ -1,3 +1,4 @@
+using System.Linq;
 using AppConst;
 using UnityEngine;
 using Xunit;
@@ -53,5 +54,18 @@ public class LobbyTests : GameTest
         Assert.Contains("\"bgmActive\": true", save());
         run("click Canvas/Lobby/SettingsPanel/Close");
         Assert.False(shown("Canvas/Lobby/SettingsPanel"));
+    }
+
+    [Fact]
+    public void ALaterCopyOfAManagerIsDestroyedAndPlaysNothing()
+    {
+        start();
+        AudioSource.played.Clear();
+        var copies = new[] { "SoundManager", "Gamemanager", "UIManager", "ThirdPartyManager" }.Select(name => Object.Instantiate(Scene.find(name))).ToArray();
+        run("wait 0.5");
+
+        Assert.All(copies, copy => Assert.True(copy == null));
+        Assert.Empty(AudioSource.played);
+        Assert.Equal(GAME_STATE.LOBBY, game.gameState);
     }
 }

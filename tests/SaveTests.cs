@@ -35,6 +35,7 @@ public class SaveTests : GameTest
         Assert.Equal(0, game.ClearedStages);
         Assert.Equal(1, game.map.playerLastStage);
         Assert.Equal(GAME_MODE.HARDCORE, game.gameMode);
+        Assert.Equal("hardcore sky", Scene.find("Main Camera").GetComponent<Skybox>().material.name);
         Assert.Equal(0, game.map.activeDivingPoint.level);
         Assert.False(game.bgmActive);
         Assert.False(Scene.find("SoundManager").GetComponent<AudioSource>().enabled);
