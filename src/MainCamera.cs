@@ -30,10 +30,10 @@ public class MainCamera : MonoBehaviour
     private AppConst.GAME_STATE? lastGameState;
     private AppConst.PLAYER_STATE? lastPlayerState;
 
-    private Vector3 posOffset;
-    private Vector3 rotOffset;
-    private Tweener posTweener;
-    private Tweener rotTweener;
+    private Vector3 targetOffset;
+    private Vector3 cameraOffset;
+    private Tweener targetTweener;
+    private Tweener cameraTweener;
 
     private bool isInTransition;
 
@@ -138,30 +138,29 @@ public class MainCamera : MonoBehaviour
 
     /// <summary>
     /// Tweens target and camera offsets between fixed endpoints, killing earlier tweens first.
-    /// Names are swapped: posOffset aims the view and rotOffset places the camera. speed is a
-    /// duration in seconds.
+    /// targetOffset aims the view and cameraOffset places the camera; duration is in seconds.
     /// </summary>
-    private void moveOffset(Vector3 fromPos, Vector3 toPos, Vector3 fromRot, Vector3 toRot, float speed = 2.0f)
+    private void moveOffset(Vector3 fromTarget, Vector3 toTarget, Vector3 fromCamera, Vector3 toCamera, float duration = 2.0f)
     {
-        if (posTweener != null && posTweener.IsActive())
+        if (targetTweener != null && targetTweener.IsActive())
         {
-            posTweener.Kill();
+            targetTweener.Kill();
         }
 
-        if (rotTweener != null && rotTweener.IsActive())
+        if (cameraTweener != null && cameraTweener.IsActive())
         {
-            rotTweener.Kill();
+            cameraTweener.Kill();
         }
 
-        posTweener = DOTween.To(() => fromPos, (newVal) =>
+        targetTweener = DOTween.To(() => fromTarget, (newVal) =>
         {
-            this.posOffset = newVal;
-        }, toPos, speed);
+            this.targetOffset = newVal;
+        }, toTarget, duration);
 
-        rotTweener = DOTween.To(() => fromRot, (newVal) =>
+        cameraTweener = DOTween.To(() => fromCamera, (newVal) =>
         {
-            this.rotOffset = newVal;
-        }, toRot, speed);
+            this.cameraOffset = newVal;
+        }, toCamera, duration);
     }
 
     private void followTarget()
@@ -171,13 +170,13 @@ public class MainCamera : MonoBehaviour
             return;
         }
 
-        Vector3 to = (this.follower.position - this.transform.position) + getDirection(this.follower, posOffset);
+        Vector3 to = (this.follower.position - this.transform.position) + getDirection(this.follower, targetOffset);
         Quaternion nowRot = Quaternion.LookRotation(to, Vector3.up);
         // Exponential smoothing. At a 1/60 s step this closes 30% of the rotation gap per step and
         // about 4% of the position gap.
         this.transform.rotation = Quaternion.Lerp(this.transform.rotation, nowRot, Time.fixedDeltaTime * 18);
 
-        Vector3 nowPos = this.follower.position + getDirection(this.follower, this.rotOffset);
+        Vector3 nowPos = this.follower.position + getDirection(this.follower, this.cameraOffset);
         this.transform.position = Vector3.Lerp(this.transform.position, nowPos, Time.deltaTime * 2.5f);
     }
 
