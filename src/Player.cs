@@ -179,16 +179,16 @@ public class Player : MonoBehaviour
         setPlayerRagdoll(false);
 
         float enterAccuracy = getAccuracy(enterAngle); // 입수 정확도
-        float success = getAccuracy(finishAngle);      // 마무리 정확도
+        float finishAccuracy = getAccuracy(finishAngle); // 마무리 정확도
 
         Score score = new Score();
         if (gamemanager.gameMode == AppConst.GAME_MODE.HARDCORE)
         {
-            score.setHardcoreData(gamemanager.map.activeStage, flipCount, enterAccuracy, success, true);
+            score.setHardcoreData(gamemanager.map.activeStage, flipCount, enterAccuracy, finishAccuracy, true);
         }
         else
         {
-            score.setData(gamemanager.map.activeStage, flipCount, enterAccuracy, success, true);
+            score.setData(gamemanager.map.activeStage, flipCount, enterAccuracy, finishAccuracy, true);
         }
 
         if (resultUiTimerCoroutine != null)
