@@ -16,15 +16,15 @@ public class SpringBoard : MonoBehaviour
     private List<Transform> boardParts = new List<Transform>();
 
     /// <summary>
-    /// Colours in 0..1 RGB; endColor is the step from cyan toward red.
+    /// Colours in 0..1 RGB; colorStep is the step from cyan toward red.
     /// </summary>
     private Vector3 fromColor = new Vector3(159f, 231f, 233f) / 255f;
     private Vector3 toColor = new Vector3(255f, 50f, 91f) / 255f;
-    private Vector3 endColor = new Vector3();
+    private Vector3 colorStep = new Vector3();
 
     private void Awake()
     {
-        endColor = fromColor - toColor;
+        colorStep = fromColor - toColor;
         jumpGuide = transform.Find("JumpGuide");
     }
 
@@ -87,7 +87,7 @@ public class SpringBoard : MonoBehaviour
         // 10 degrees of bend spans full colour, e.g. 110 gives 0.5. It is not clamped, so bends
         // above 115 overshoot red.
         float colorValue = (maxAngle - 105f) / 10f;
-        Vector3 resultColor = fromColor - (endColor * colorValue);
+        Vector3 resultColor = fromColor - (colorStep * colorValue);
 
         boardMaterial.color = new Color(resultColor.x, resultColor.y, resultColor.z);
     }
