@@ -48,7 +48,7 @@ public class Map : MonoBehaviour
         divingPoints = new List<DivingPoint>(GetComponentsInChildren<DivingPoint>());
         // All points start hidden; only the selected one is shown.
         divingPoints.ForEach(dp => dp.gameObject.SetActive(false));
-        divingPoints.Sort(new Comparison<DivingPoint>(compareDivingPoint));
+        divingPoints.Sort(compareDivingPoint);
 
         floorCollider = this.transform.Find("Floor").GetComponent<BoxCollider>();
         mapCollider = this.transform.Find("map").GetComponent<MeshCollider>();
