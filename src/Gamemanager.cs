@@ -482,8 +482,8 @@ public class Gamemanager : MonoBehaviour
             saveData.playerLastStage = this.map.playerLastStage;
             saveData.sfxActive = this.sfxActive;
 
-            string savaDataJson = JsonUtility.ToJson(saveData, true);
-            File.WriteAllText(AppConst.CONST.SAVE_PATH, savaDataJson, Encoding.UTF8);
+            string saveDataJson = JsonUtility.ToJson(saveData, true);
+            File.WriteAllText(AppConst.CONST.SAVE_PATH, saveDataJson, Encoding.UTF8);
 
             return true;
         }
