@@ -145,7 +145,7 @@ public class ResultUI : MonoBehaviour {
         Text finishScoreText = finishScoreBox.Find("Score").GetComponent<Text>();
         Text flipScoreText = flipScoreBox.Find("Score").GetComponent<Text>();
 
-        // A GAME_MODE value is never null, so this check always passes.
+        // gameMode is null only until the first mode is picked.
         if(gamemanager.gameMode != null) {
             switch(gamemanager.gameMode) {
 
