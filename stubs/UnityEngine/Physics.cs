@@ -59,18 +59,7 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    var rb = t.GetComponent<Rigidbody>();
-                    if (rb != null) return rb;
-                }
-                return null;
-            }
-        }
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         internal virtual Vector3 worldCenter => transform.position;
         internal virtual Vector3 halfExtents => Vector3.zero;
