@@ -99,9 +99,11 @@ namespace UnityEngine
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            var key = layerPair(layer1, layer2);
             if (ignore) ignored.Add(key); else ignored.Remove(key);
         }
+
+        static (int, int) layerPair(int layer1, int layer2) => (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
 
         /// <summary>The highest non-kinematic body at or above t, the one that moves it.</summary>
         internal static Rigidbody mover(Transform t)
@@ -141,7 +143,7 @@ namespace UnityEngine
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || ReferenceEquals(ra, rb)) continue;
-                    if (ignored.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)))) continue;
+                    if (ignored.Contains(layerPair(a.gameObject.layer, b.gameObject.layer))) continue;
                     if (ra == null) (a, b) = (b, a);
                     if (!a.isTrigger && !b.isTrigger)
                     {
